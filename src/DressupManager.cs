@@ -205,7 +205,7 @@ public class DressupManager : MonoBehaviour {
 	/// </summary>
 	private void PanelInOut () {
 		for (int i = 0; i < Buttons.Length; i++) {
-			Buttons.EnableDrag (false);
+			Buttons [i].EnableDrag (false);
 		}
 		if (!PanelIn) {
 			PanelIn = true;
@@ -233,7 +233,7 @@ public class DressupManager : MonoBehaviour {
 
 	private void UnfreezeButtons () {
 		for (int i = 0; i < Buttons.Length; i++) {
-			Buttons.EnableDrag (true);
+			Buttons [i].EnableDrag (true);
 		}
 	}
 
