@@ -351,6 +351,7 @@ public class Host {
 			g.ArrowTool, g.ToolSet);
 		NoInput (g.RootBtn, g.Flies, g.Tools2, g.Tools3, g.Tool12, g.Tools4, g.Tools5, g.Tools6, g.Tools [17], g.Tools [19],
 			g.BottleFull, g.Bottle, g.PlantD, g.Stick2, g.PlantFullAnimG);
+		Still (g.PopupBtn, g.PopupBtn2, g.Plant, g.PlantB, g.Plants [2].gameObject);
 	}
 
 	void BuildDressup () {
@@ -407,6 +408,7 @@ public class Host {
 		Wire (d.DoneBtn, d.LevelEnd);
 		Drags (d.BeginDrag, d.OnDrag, d.EndDrag, items);
 		Hide (d.Popup, d.Popup2, d.PopupBtn, d.ResetBtn, d.PanelGroups);
+		Still (d.PopupBtn, d.DoneBtn);
 	}
 
 	void BuildFinal () {
@@ -415,6 +417,7 @@ public class Host {
 		f.Buttons [0].name = "CaptureBtn";
 		Wire (f.Buttons [0], f.CaptureScreen);
 		Hide (f.Popup, f.Buttons);
+		Still (f.Buttons);
 		for (int i = 1; i < f.ModelList.Length; i++) {
 			f.ModelList [i].SetActive (false);
 		}
@@ -522,6 +525,15 @@ public class Host {
 	static void NoInput (params object[] objects) {
 		foreach (GameObject obj in Join (objects)) {
 			obj.GetComponent<Image> ().raycastTarget = false;
+		}
+	}
+
+	/// <summary>
+	/// Animators that the scripts start later.
+	/// </summary>
+	static void Still (params object[] objects) {
+		foreach (GameObject obj in Join (objects)) {
+			obj.GetComponent<Animator> ().enabled = false;
 		}
 	}
 

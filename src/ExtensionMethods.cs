@@ -30,7 +30,7 @@ public static class ExtensionMethods {
 	public static void MoveTo (this GameObject obj, GameObject from, GameObject to, float time) {
 		Vector3 a = from.GetPosition ();
 		Vector3 b = to.GetPosition ();
-		Tween.Run (obj, Tween.Kind.Move, time, t => obj.SetPosition (a + (b - a) * t));
+		Tween.Run (obj, Tween.Kind.Move, time, t => obj.SetPosition (Lerp (a, b, t)));
 	}
 
 	/// <summary>
@@ -39,13 +39,13 @@ public static class ExtensionMethods {
 	public static void MoveToSpring (this GameObject obj, GameObject from, GameObject to, float time) {
 		Vector3 a = from.GetPosition ();
 		Vector3 b = to.GetPosition ();
-		Tween.Run (obj, Tween.Kind.Move, time, t => obj.SetPosition (a + (b - a) * (1f - (1f - t) * (1f - t) * (1f - t) * Mathf.Cos (3f * Mathf.PI * t))));
+		Tween.Run (obj, Tween.Kind.Move, time, t => obj.SetPosition (Lerp (a, b, 1f - (1f - t) * (1f - t) * (1f - t) * Mathf.Cos (3f * Mathf.PI * t))));
 	}
 
 	public static void ScaleTo (this GameObject obj, GameObject from, GameObject to, float time) {
 		Vector3 a = from.transform.localScale;
 		Vector3 b = to.transform.localScale;
-		Tween.Run (obj, Tween.Kind.Scale, time, t => obj.transform.localScale = a + (b - a) * t);
+		Tween.Run (obj, Tween.Kind.Scale, time, t => obj.transform.localScale = Lerp (a, b, t));
 	}
 
 	/// <summary>
@@ -126,11 +126,18 @@ public static class ExtensionMethods {
 	/// </summary>
 	public static void HandGuide (this GameObject hand, GameObject from, GameObject to, float time) {
 		hand.SetActive (true);
-		Tween.Run (hand, Tween.Kind.Guide, time, t => hand.SetPosition (from.GetPosition () + (to.GetPosition () - from.GetPosition ()) * t), true);
+		Tween.Run (hand, Tween.Kind.Guide, time, t => hand.SetPosition (Lerp (from.GetPosition (), to.GetPosition (), t)), true);
 	}
 
 	public static void HideHand (this GameObject hand) {
 		Tween.Stop (hand, Tween.Kind.Guide);
 		hand.SetActive (false);
+	}
+
+	/// <summary>
+	/// Exactly a at s = 0 and b at s = 1; beyond them it overshoots.
+	/// </summary>
+	static Vector3 Lerp (Vector3 a, Vector3 b, float s) {
+		return a * (1f - s) + b * s;
 	}
 }
