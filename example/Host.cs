@@ -90,7 +90,7 @@ public class Host {
 		GameObject obj = Find (spec);
 		Button button = obj.GetComponent<Button> ();
 		if (!TakesInput (obj) || button == null) {
-			Console.WriteLine ("click refused: " + spec + Refusal (obj, button != null));
+			Console.WriteLine ("click refused: " + spec + Refusal (obj, button != null, " is not a button"));
 			return;
 		}
 		button.onClick.Invoke ();
@@ -113,7 +113,7 @@ public class Host {
 			targets.Add (Target (words [i]));
 		}
 		if (!TakesInput (obj) || !Draggable.Contains (obj)) {
-			Console.WriteLine ("drag refused: " + words [1] + Refusal (obj, Draggable.Contains (obj)));
+			Console.WriteLine ("drag refused: " + words [1] + Refusal (obj, Draggable.Contains (obj), " cannot be dragged"));
 			return;
 		}
 		Vector3 pointer = obj.transform.position;
@@ -219,8 +219,8 @@ public class Host {
 		return obj.activeInHierarchy && obj.GetComponent<Image> ().raycastTarget;
 	}
 
-	static string Refusal (GameObject obj, bool handled) {
-		return !obj.activeInHierarchy ? " is not shown" : !handled ? " does not take that" : " takes no input";
+	static string Refusal (GameObject obj, bool handled, string unhandled) {
+		return !obj.activeInHierarchy ? " is not shown" : !handled ? unhandled : " takes no input";
 	}
 
 	static float Number (string s) {
@@ -279,7 +279,8 @@ public class Host {
 		g.PlantFullAnimG.name = "4";
 		g.BottleFull.name = "18";
 
-		// The hit zones ride on their tools. SprayHit serves two sprays, so it stands at the pointer.
+		// The hit zones ride on their tools. SprayHit serves both sprays, Tools[5] and Tools4[1], and no
+		// one tool can carry it for both, so it stands at the pointer, where the dragged spray is.
 		Attach (g.ShowerHit, g.Tools [1], 0.5f, 0.5f);
 		Attach (g.ScissorHit, g.Tools [2], 0.2f, 0f);
 		Attach (g.BottleHit, g.BottleFull, 1f, 1f);

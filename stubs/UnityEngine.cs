@@ -109,10 +109,6 @@ namespace UnityEngine {
 
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-
-		public T GetComponent<T> () {
-			return gameObject.GetComponent<T> ();
-		}
 	}
 
 	public class Behaviour : Component {
@@ -142,7 +138,6 @@ namespace UnityEngine {
 
 		public Transform parent {
 			get { return parentTransform; }
-			set { SetParent (value); }
 		}
 
 		public int childCount { get { return children.Count; } }
@@ -280,7 +275,6 @@ namespace UnityEngine {
 		public static void Frame () {
 			frame++;
 			Time.time = (float) Now;
-			Time.deltaTime = FrameTime;
 			MonoBehaviour[] behaviours = Component.all.OfType<MonoBehaviour> ().ToArray ();
 			foreach (MonoBehaviour b in behaviours) {
 				if (b.Live && !b.started) {
@@ -356,7 +350,6 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float time { get; internal set; }
-		public static float deltaTime { get; internal set; }
 	}
 
 	public static class Application {
