@@ -15,6 +15,12 @@ public class Host {
 	/// Frames a drag takes to reach each of its targets.
 	/// </summary>
 	const int DragFrames = 12;
+	/// <summary>
+	/// The screen spans -Margin to ScreenSize - Margin each way, and holds the grid that Make lays
+	/// the objects out on.
+	/// </summary>
+	const float ScreenSize = 140f;
+	const float Margin = 10f;
 
 	public bool Ended;
 
@@ -89,8 +95,9 @@ public class Host {
 	void Click (string spec) {
 		GameObject obj = Find (spec);
 		Button button = obj.GetComponent<Button> ();
-		if (!TakesInput (obj) || button == null) {
-			Console.WriteLine ("click refused: " + spec + Refusal (obj, button != null, " is not a button"));
+		string refusal = Refusal (obj, button != null, " is not a button");
+		if (refusal != null) {
+			Console.WriteLine ("click refused: " + spec + refusal);
 			return;
 		}
 		button.onClick.Invoke ();
@@ -112,8 +119,9 @@ public class Host {
 		for (int i = 2; i < last; i++) {
 			targets.Add (Target (words [i]));
 		}
-		if (!TakesInput (obj) || !Draggable.Contains (obj)) {
-			Console.WriteLine ("drag refused: " + words [1] + Refusal (obj, Draggable.Contains (obj), " cannot be dragged"));
+		string refusal = Refusal (obj, Draggable.Contains (obj), " cannot be dragged");
+		if (refusal != null) {
+			Console.WriteLine ("drag refused: " + words [1] + refusal);
 			return;
 		}
 		Vector3 pointer = obj.transform.position;
@@ -215,12 +223,31 @@ public class Host {
 		}
 	}
 
-	static bool TakesInput (GameObject obj) {
-		return obj.activeInHierarchy && obj.GetComponent<Image> ().raycastTarget;
+	/// <summary>
+	/// Why the player cannot touch the object, or null if they can. Nothing drawn at scale 0 can be
+	/// touched, nor anything off the screen, nor, while the exit dialog's Block covers the screen,
+	/// anything but the dialog's own objects.
+	/// </summary>
+	static string Refusal (GameObject obj, bool handled, string unhandled) {
+		Vector3 p = obj.transform.position;
+		if (!obj.activeInHierarchy || Shrunk (obj.transform)) {
+			return " is not shown";
+		} else if (p.x < -Margin || p.y < -Margin || p.x > ScreenSize - Margin || p.y > ScreenSize - Margin) {
+			return " is off screen";
+		} else if (ExitPanel.instance.Block.activeInHierarchy && !Within (obj.transform, ExitPanel.instance.transform)) {
+			return " is behind the exit dialog";
+		} else if (!handled) {
+			return unhandled;
+		}
+		return obj.GetComponent<Image> ().raycastTarget ? null : " takes no input";
 	}
 
-	static string Refusal (GameObject obj, bool handled, string unhandled) {
-		return !obj.activeInHierarchy ? " is not shown" : !handled ? unhandled : " takes no input";
+	static bool Shrunk (Transform t) {
+		return t != null && (t.localScale.x == 0f || t.localScale.y == 0f || Shrunk (t.parent));
+	}
+
+	static bool Within (Transform t, Transform root) {
+		return t != null && (t == root || Within (t.parent, root));
 	}
 
 	static float Number (string s) {
@@ -260,6 +287,7 @@ public class Host {
 		Floating floating = Script<Floating> ("");
 		floating.OnComplete = new UnityEvent ();
 		floating.OnComplete.AddPersistentListener (g.StartGardening);
+		OffScreen (g.ToolsPos [0], g.ToolsPanelPos [0]);
 
 		// Draggables are named by their IDs; Tools[i] is step i's tool, and those no step shows stay hidden.
 		for (int i = 0; i < g.Tools.Length; i++) {
@@ -359,6 +387,7 @@ public class Host {
 		NewScene ();
 		DressupManager d = Script<DressupManager> ("ZoomPos 3, ModelParts 6, PanelPos 2, Buttons 2, PanelGroups 6, "
 			+ "MakeupParts 2, ButtonPanelPos 2, ButtonPos 3, ListPos 3, ModelPartsSpr 42, ButtonColors 2");
+		OffScreen (d.PanelPos [0], d.ButtonPanelPos [0]);
 		d.ButtonColors [0] = new Color (0.5f, 0.5f, 0.5f);
 		d.ButtonColors [1] = Color.white;
 		for (int i = 0; i < d.ZoomPos.Length; i++) {
@@ -386,8 +415,9 @@ public class Host {
 		Attach (d.ResetBtn, d.Panel, 0f, -2f);
 		Wire (Make ("Close", d.Panel), d.ClosePanelItems);
 
+		// The group-button pages that are not in view wait to either side of the screen.
 		for (int i = 0; i < d.ButtonPos.Length; i++) {
-			Attach (d.ButtonPos [i], d.ButtonPanel, 0f, i * 5f - 5f);
+			Attach (d.ButtonPos [i], d.ButtonPanel, (i - 1) * ScreenSize, 0f);
 		}
 		for (int i = 0; i < d.Buttons.Length; i++) {
 			Attach (d.Buttons [i], d.ButtonPanel, 0f, 0f);
@@ -498,6 +528,15 @@ public class Host {
 	static void Attach (GameObject child, GameObject parent, float x, float y) {
 		child.transform.SetParent (parent.transform);
 		child.transform.position = parent.transform.position + new Vector3 (x, y);
+	}
+
+	/// <summary>
+	/// Lays the spots where things wait to slide in below the screen.
+	/// </summary>
+	static void OffScreen (params GameObject[] spots) {
+		foreach (GameObject spot in spots) {
+			spot.transform.position = spot.transform.position - new Vector3 (0f, ScreenSize);
+		}
 	}
 
 	static void Name (GameObject[] objects, params int[] ids) {

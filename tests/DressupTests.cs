@@ -15,8 +15,10 @@ public class DressupTests {
 		p.Run ("click NextBtn; wait 1");
 		Assert.Equal (p.At ("ListPos[1]"), p.At ("PanelGroups[2]/1"));
 		Assert.Equal (p.At ("ListPos[0]"), p.At ("PanelGroups[2]/0"));
+		Assert.Contains ("click refused: Buttons[1]/Group4 is off screen", p.Run ("click Buttons[1]/Group4"));
 		p.Run ("click NextBtn2; wait 1.2");
 		Assert.Equal (p.At ("ButtonPos[1]"), p.At ("Buttons[1]"));
+		Assert.Contains ("click refused: Buttons[0]/Group0 is off screen", p.Run ("click Buttons[0]/Group0"));
 		Assert.True (p ["PrevBtn2"].GetComponent<UnityEngine.UI.Image> ().raycastTarget);
 		p.Run ("drag PanelGroups[2]/1 ModelParts[2]");
 		Assert.Equal ("ModelPartsSpr[19]", p.Sprite ("ModelParts[2]"));
@@ -36,9 +38,10 @@ public class DressupTests {
 		Assert.Equal ("ModelPartsSpr[20]", p.Sprite ("ModelList[2]"));
 		Assert.Equal ("ModelPartsSpr[1]", p.Sprite ("ModelList[0]"));
 		Assert.False (p.Shown ("ModelList[3]"));
-		p.Run ("wait 3");
+		p.Run ("wait 3.5");
 		Assert.True (p.Shown ("Buttons[0]"));
 		string capture = p.Run ("click Buttons[0]");
+		Assert.DoesNotContain ("Popup", capture);
 		Assert.Contains ("[capture]", capture);
 		Assert.Contains ("ModelList[2](ModelPartsSpr[20])", capture);
 		Assert.DoesNotContain ("CaptureBtn", capture);

@@ -12,6 +12,8 @@ public class GameTests {
 		Assert.DoesNotContain ("ClickSnd", p.Run ("key escape; wait 1"));
 		Assert.Equal (0f, p ["ExitPanel.Panel"].transform.localScale.x);
 		Assert.False (p.Shown ("ExitPanel.Block"));
+		Assert.Contains ("click refused: ExitPanel.Panel/Quit is not shown", p.Run ("click ExitPanel.Panel/Quit"));
+		Assert.False (p.Host.Ended);
 		Assert.Contains ("[sound] ClickSnd", p.Run ("key escape; wait 1; click ExitPanel.Panel/Close; wait 1"));
 		Assert.Equal (0f, p ["ExitPanel.Panel"].transform.localScale.x);
 		Assert.False (p.Host.Ended);
@@ -25,9 +27,9 @@ public class GameTests {
 		string heard = p.Run ("wait 4; click PopupBtn; wait 2.5");
 		Assert.Contains ("[sound] ClickSnd", heard);
 		Assert.Contains ("[sound] Sounds[1]", heard);
-		string drag = p.Run ("drag Tools[1] 0,-50");
-		Assert.Contains ("[sound] Loops[0] (loop)", drag);
-		Assert.Contains ("[sound] Loops[0] stopped", drag);
+		string dig = p.Run ("drag Tools[0] PlantG; wait 2");
+		Assert.Contains ("[sound] Loops[2] (loop)", dig);
+		Assert.Contains ("[sound] Loops[2] stopped", dig);
 		TopPanel top = TopPanel.instance;
 		Assert.True (top.BGMSource.isPlaying);
 		Assert.False (top.LoopSource.isPlaying || top.SoundSource.isPlaying || top.ClickSource.isPlaying);

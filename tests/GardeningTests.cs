@@ -19,13 +19,15 @@ public class GardeningTests {
 	[Fact]
 	public void IntroModelArrivesThenThePopupBringsTheFirstToolAndTheHand () {
 		Play p = new Play ("Gardening");
+		Assert.Contains ("drag refused: Tools[0] is off screen", p.Run ("drag Tools[0] PlantG"));
 		p.Run ("wait 2.2");
 		Assert.False (p.Shown ("Popup"));
 		Assert.Equal (p.At ("ModelPos").x, p.At ("Model").x);
 		Assert.InRange (p.At ("Model").y - p.At ("ModelPos").y, -0.5f, 0.5f);
 		p.Run ("wait 1.8");
 		Assert.True (p.Shown ("PopupBtn"));
-		p.Run ("click PopupBtn; wait 2.5");
+		Assert.Contains ("click refused: PopupBtn is behind the exit dialog", p.Run ("key escape; wait 1; click PopupBtn"));
+		p.Run ("key escape; wait 1; click PopupBtn; wait 2.5");
 		Assert.Equal (p.At ("ToolsPos[1]"), p.At ("Tools[0]"));
 		Assert.True (p.Shown ("Hand"));
 	}
