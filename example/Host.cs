@@ -400,8 +400,9 @@ public class Host {
 			Attach (d.MakeupParts [i], d.Model, 0f, 2.5f);
 		}
 
+		// Only the list item at ListPos[1] is in view; the others wait to either side of the screen.
 		for (int i = 0; i < d.ListPos.Length; i++) {
-			Attach (d.ListPos [i], d.Panel, i * 3f - 3f, 0f);
+			Attach (d.ListPos [i], d.Panel, (i - 1) * ScreenSize, 0f);
 		}
 		List<GameObject> items = new List<GameObject> ();
 		for (int n = 0; n < d.PanelGroups.Length; n++) {

@@ -33,10 +33,13 @@ public class DressupTests {
 	[Fact]
 	public void DoneLeadsToFinalWhichShowsTheChoiceAndCapturesWithoutButtons () {
 		Play p = new Play ("Dressup");
-		p.Run (Group2, "drag PanelGroups[2]/2 ModelParts[2]; click Buttons[0]/Group0; wait 1.5; drag PanelGroups[0]/1 ModelParts[0]");
+		p.Run (Group2);
+		Assert.Contains ("drag refused: PanelGroups[2]/2 is off screen", p.Run ("drag PanelGroups[2]/2 ModelParts[2]"));
+		p.Run ("click NextBtn; wait 1; click NextBtn; wait 1; drag PanelGroups[2]/2 ModelParts[2]");
+		p.Run ("click Buttons[0]/Group0; wait 1.5; drag PanelGroups[0]/0 ModelParts[0]");
 		Assert.Contains ("[scene] Final", p.Run ("click DoneBtn; wait 5"));
 		Assert.Equal ("ModelPartsSpr[20]", p.Sprite ("ModelList[2]"));
-		Assert.Equal ("ModelPartsSpr[1]", p.Sprite ("ModelList[0]"));
+		Assert.Equal ("ModelPartsSpr[0]", p.Sprite ("ModelList[0]"));
 		Assert.False (p.Shown ("ModelList[3]"));
 		p.Run ("wait 3.5");
 		Assert.True (p.Shown ("Buttons[0]"));
@@ -53,13 +56,13 @@ public class DressupTests {
 	[Fact]
 	public void MissedDropPutsBackWhatWasShownAndAFinishedGroupKeepsItsPart () {
 		Play p = new Play ("Dressup");
-		p.Run (Group2, "drag PanelGroups[2]/1 0,-50");
+		p.Run (Group2, "drag PanelGroups[2]/0 0,-50");
 		Assert.False (p.Shown ("ModelParts[2]"));
 		Assert.Null (p.Sprite ("ModelParts[2]"));
-		p.Run ("drag PanelGroups[2]/0 ModelParts[2]; drag PanelGroups[2]/1 0,-50");
+		p.Run ("drag PanelGroups[2]/0 ModelParts[2]; click NextBtn; wait 1; drag PanelGroups[2]/1 0,-50");
 		Assert.True (p.Shown ("ModelParts[2]"));
 		Assert.Equal ("ModelPartsSpr[18]", p.Sprite ("ModelParts[2]"));
-		Assert.Equal (p.At ("ListPos[2]"), p.At ("PanelGroups[2]/1"));
+		Assert.Equal (p.At ("ListPos[1]"), p.At ("PanelGroups[2]/1"));
 	}
 
 	[Fact]
