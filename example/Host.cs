@@ -400,10 +400,7 @@ public class Host {
 			Attach (d.MakeupParts [i], d.Model, 0f, 2.5f);
 		}
 
-		// Only the list item at ListPos[1] is in view; the others wait to either side of the screen.
-		for (int i = 0; i < d.ListPos.Length; i++) {
-			Attach (d.ListPos [i], d.Panel, (i - 1) * ScreenSize, 0f);
-		}
+		Beside (d.ListPos, d.Panel);
 		List<GameObject> items = new List<GameObject> ();
 		for (int n = 0; n < d.PanelGroups.Length; n++) {
 			Attach (d.PanelGroups [n], d.Panel, 0f, 0f);
@@ -416,10 +413,7 @@ public class Host {
 		Attach (d.ResetBtn, d.Panel, 0f, -2f);
 		Wire (Make ("Close", d.Panel), d.ClosePanelItems);
 
-		// The group-button pages that are not in view wait to either side of the screen.
-		for (int i = 0; i < d.ButtonPos.Length; i++) {
-			Attach (d.ButtonPos [i], d.ButtonPanel, (i - 1) * ScreenSize, 0f);
-		}
+		Beside (d.ButtonPos, d.ButtonPanel);
 		for (int i = 0; i < d.Buttons.Length; i++) {
 			Attach (d.Buttons [i], d.ButtonPanel, 0f, 0f);
 		}
@@ -537,6 +531,16 @@ public class Host {
 	static void OffScreen (params GameObject[] spots) {
 		foreach (GameObject spot in spots) {
 			spot.transform.position = spot.transform.position - new Vector3 (0f, ScreenSize);
+		}
+	}
+
+	/// <summary>
+	/// Lays a slider's three spots on its parent: the middle one is in view, and the others wait
+	/// one screen width to either side.
+	/// </summary>
+	static void Beside (GameObject[] spots, GameObject parent) {
+		for (int i = 0; i < spots.Length; i++) {
+			Attach (spots [i], parent, (i - 1) * ScreenSize, 0f);
 		}
 	}
 
