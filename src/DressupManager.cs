@@ -308,6 +308,9 @@ public class DressupManager : MonoBehaviour {
 		if(GroupLenth > 1) {
 			NextBtn.EnableDrag (true);
 			NextBtn.GetComponent<Image> ().color = ButtonColors [1];
+		} else {
+			NextBtn.EnableDrag (false);
+			NextBtn.GetComponent<Image> ().color = ButtonColors [0];
 		}
 	}
 
@@ -317,7 +320,7 @@ public class DressupManager : MonoBehaviour {
 		}
 		PanelIn = false;
 		Panel.MoveToSpring (PanelPos [1], PanelPos [0], 0.3f);
-		if (CurGroupId != 0 && CurGroupId != 1) {
+		if (CurGroupId != 0) {
 			ZoomModel (0);
 		}
 		CurGroupId = -1;

@@ -21,6 +21,7 @@ public class ExitPanel : MonoBehaviour {
 			for (int i = 1; i < objs.Length; i++) {
 				Destroy (objs [i].gameObject);
 			}
+			instance = objs [0].GetComponent<ExitPanel> ();
 		}
 	}
 

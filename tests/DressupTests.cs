@@ -75,6 +75,10 @@ public class DressupTests {
 		p.Run ("click PrevBtn; wait 1; click PrevBtn; wait 1");
 		Assert.Contains ("click refused: PrevBtn takes no input", p.Run ("click PrevBtn"));
 		Assert.Equal (p.At ("ListPos[1]"), p.At ("PanelGroups[2]/0"));
+		UnityEngine.Object.Destroy (p ["PanelGroups[1]/2"]);
+		UnityEngine.Object.Destroy (p ["PanelGroups[1]/1"]);
+		p.Run ("click Buttons[0]/Group1; wait 1");
+		Assert.Contains ("click refused: NextBtn takes no input", p.Run ("click NextBtn"));
 	}
 
 	[Fact]
