@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Flies : MonoBehaviour {
@@ -11,7 +10,7 @@ public class Flies : MonoBehaviour {
 		PosY = transform.position.y;
 		// Range(0, 2) returns 0 or 1. Half the objects sway ±0.05 sideways, the rest bob ±0.1
 		// vertically.
-		if (UnityEngine.Random.Range (0, 2) == 1) {
+		if (Random.Range (0, 2) == 1) {
 			Left = true;
 		}
 	}
